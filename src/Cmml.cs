@@ -36,8 +36,8 @@ namespace XmlToMeteo
 			public class Forecast
 			{
 				/// <summary>
-				/// Repeated elements default to empty arrays, so an element that is absent gives a
-				/// zero-length array and never null.
+				/// XmlSerializer leaves a repeated element's array null when none of its items is
+				/// present, whatever the initializer, so readers must check it.
 				/// </summary>
 				[XmlElementAttribute("meteocode-forecast")]
 				public Meteocode_forecast[] meteocode_forecast = new Meteocode_forecast[0];
@@ -73,7 +73,7 @@ namespace XmlToMeteo
 						public Wind_list wind_list;
 		
 						/// <summary>
-						/// Unlike the lists beside it, this stays null when the bulletin has no
+						/// Like the lists beside it, this stays null when the bulletin has no
 						/// accum-list element.
 						/// </summary>
 						[XmlElementAttribute("accum-list")]

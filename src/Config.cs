@@ -28,8 +28,8 @@ namespace XmlToMeteo
 		} // public class Zone ...
 
 		/// <summary>
-		/// Starts as an empty array, so a settings file with no zone element gives zero zones
-		/// instead of null.
+		/// XmlSerializer leaves this null, whatever the initializer, when the settings file has no
+		/// zone element, so readers must check it.
 		/// </summary>
 		[XmlElementAttribute("zone")] public Zone[] zones = new Zone[0];
 
