@@ -193,8 +193,9 @@ namespace XmlToMeteo
 				string s = value((Table.Row)rows[j]);
 				if (s == "-")
 					continue;
-				sum += Num(s);
-				max = Math.Max(max, Num(s));
+				double d = Num(s);
+				sum += d;
+				max = Math.Max(max, d);
 				n++;
 			}
 			if (n == 0)
