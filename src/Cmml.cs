@@ -130,8 +130,8 @@ namespace XmlToMeteo
 						public class Probability_of_precipitation_list
 						{
 							[XmlElementAttribute("probability-of-precipitation")]
-							public Pprobability_of_precipitation[] probability_of_precipitation = new Pprobability_of_precipitation[0];
-							public class Pprobability_of_precipitation
+							public Probability_of_precipitation[] probability_of_precipitation = new Probability_of_precipitation[0];
+							public class Probability_of_precipitation
 							{
 								[XmlAttributeAttribute("start")]
 								public string start;

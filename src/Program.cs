@@ -127,7 +127,7 @@ namespace XmlToMeteo
 						}
 						else if (tl.type == "dew-point")
 							row.tempPointRosee = Text((Num(v.lower_limit) + Num(v.upper_limit)) / 2);
-			foreach (Parameters.Probability_of_precipitation_list.Pprobability_of_precipitation v in Items(p?.probability_of_precipitation_list?.probability_of_precipitation))
+			foreach (Parameters.Probability_of_precipitation_list.Probability_of_precipitation v in Items(p?.probability_of_precipitation_list?.probability_of_precipitation))
 				foreach (Table.Row row in Rows(table, v.start, v.end))
 					row.pdp = v.probability_of_precipitation;
 			foreach (Parameters.Cloud_list.Cloud_cover v in Items(p?.cloud_list?.cloud_cover))
