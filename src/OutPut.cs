@@ -31,18 +31,18 @@ namespace XmlToMeteo
 		public string Convert(string s)
 		{
 			Encoding iso = Encoding.GetEncoding("ISO-8859-1");
-			Encoding unicode = Encoding.UTF8;
+			Encoding utf8 = Encoding.UTF8;
 
 			// Convert the string into a byte[].
-			byte[] unicodeBytes = unicode.GetBytes(s);
+			byte[] utf8Bytes = utf8.GetBytes(s);
 
 			// Perform the conversion from one encoding to the other.		
-			byte[] asciiBytes = Encoding.Convert(unicode, iso, unicodeBytes) ;
+			byte[] isoBytes = Encoding.Convert(utf8, iso, utf8Bytes) ;
 
 			// Convert the new byte[] into a char[] and then into a string.
-			char[] asciiChars = new char[iso.GetCharCount(asciiBytes, 0, asciiBytes.Length)];
-			iso.GetChars(asciiBytes, 0, asciiBytes.Length, asciiChars, 0);
-			return new string(asciiChars);
+			char[] isoChars = new char[iso.GetCharCount(isoBytes, 0, isoBytes.Length)];
+			iso.GetChars(isoBytes, 0, isoBytes.Length, isoChars, 0);
+			return new string(isoChars);
 		}
 
 		/// <summary>
